@@ -68,6 +68,7 @@ namespace MemoPlugin
             Initialize();
             this.BackColor = region.BackColor;
             Size = new Size(region.Size.Width, region.Size.Height);
+            ShowBorder = region.ShowBorder;
 		}
 
         private void Initialize()
