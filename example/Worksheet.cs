@@ -177,7 +177,10 @@ public class Worksheet : Form
         {
             var place = _regions[region];
             handler(region, new MouseEventOptions(e.Button, new PointF(e.X - place.X, e.Y - place.Y)));
-            _sheet.Invalidate();
+            if (e.Button != MouseButtons.None)
+            {
+                _sheet.Invalidate();
+            }
         }
     }
 
