@@ -196,7 +196,7 @@ public class Worksheet : Form
     // A worksheet file: a root element holding each region as an element named by its plug-in's TagName.
     private void Open(string fileName)
     {
-        _regions.Clear();
+        var loaded = new Dictionary<RegionBase, Point>();
         foreach (var element in XDocument.Load(fileName).Root.Elements())
         {
             var plugin = _plugins.First(p => p.TagName == element.Name.LocalName);
@@ -206,7 +206,14 @@ public class Worksheet : Form
                 region.FromXml(new StorageReader(reader), new FileParsingContext());
             }
 
-            Add(region, new Point((int)element.Attribute("left"), (int)element.Attribute("top")));
+            loaded[region] = new Point((int)element.Attribute("left"), (int)element.Attribute("top"));
+        }
+
+        // The sheet changes only once the whole file has been read.
+        _regions.Clear();
+        foreach (var pair in loaded)
+        {
+            Add(pair.Key, pair.Value);
         }
 
         _fileName = fileName;
