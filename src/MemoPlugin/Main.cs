@@ -639,7 +639,7 @@ namespace MemoPlugin
                 Checked = region.ShowLineNumbers
             };
 
-            var colorMemuItem = new MenuButton(
+            var colorMenuItem = new MenuButton(
                 context.SessionProfile.CurrentLanguage.Abbr == "RUS" ?
                 "Цвет фона" : "Back color")
             {
@@ -663,7 +663,7 @@ namespace MemoPlugin
                 {
                     borderMenuItem,
                     lineNumbersMenuItem,
-                    colorMemuItem,
+                    colorMenuItem,
                 };
         }
 
