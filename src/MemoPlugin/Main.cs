@@ -266,12 +266,12 @@ namespace MemoPlugin
                         if (nestedProperties.Select(p => p.Name).Contains(reader.Name))
                         {
                             var subProperty = nestedProperties.Find(p => p.Name == reader.Name);
-                            var newVal = path + "." + subProperty.Name;
+                            var subPath = path + "." + subProperty.Name;
 
                             try
                             {
-                                var subVal = this.GetPropValue(newVal);
-                                this.DeserializeProperty(reader, subProperty, ref subVal, ref newVal);
+                                var subVal = this.GetPropValue(subPath);
+                                this.DeserializeProperty(reader, subProperty, ref subVal, ref subPath);
                                 subProperty.SetValue(result, subVal, null);
                             }
                             catch
@@ -326,8 +326,8 @@ namespace MemoPlugin
                 {
                     foreach (var subInfo in nestedProperties)
                     {
-                        var newVal = path + "." + subInfo.Name;
-                        this.SerializeProperty(writer, subInfo, ref newVal);
+                        var subPath = path + "." + subInfo.Name;
+                        this.SerializeProperty(writer, subInfo, ref subPath);
                     }
                 }
                 else // If we do not have nested properties, then set string value.
