@@ -314,7 +314,7 @@ namespace MemoPlugin
 
                 var type = val.GetType();
 
-                var nestedProperties = val.GetType().GetProperties()
+                var nestedProperties = type.GetProperties()
                     .Where(p => (!type.IsClass || p.GetCustomAttributes(false).Any())
                         && p.CanRead
                         && p.CanWrite
@@ -535,8 +535,8 @@ namespace MemoPlugin
             var smoothingMode = g.SmoothingMode;
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
             
-            var x = (float)e.ClipRectangle.X;
-            var y = (float)e.ClipRectangle.Y;
+            var x = e.ClipRectangle.X;
+            var y = e.ClipRectangle.Y;
             
             var state = g.Save();
             var region = g.Clip;
@@ -597,7 +597,7 @@ namespace MemoPlugin
         /// <returns>Region.</returns>
         public RegionBase CreateNew(SessionProfile sessionProfile)
         {
-            return (RegionBase)new MemoRegion(sessionProfile);
+            return new MemoRegion(sessionProfile);
         }
 
         /// <summary>
@@ -687,9 +687,7 @@ namespace MemoPlugin
                 }
             };
 
-            var result = new[] {memo};
-
-            return result;
+            return new[] {memo};
         }
 
         /// <summary>
